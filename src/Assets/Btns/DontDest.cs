@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDest : MonoBehaviour {
+
+
+    void Start () {
+        DontDestroyOnLoad(gameObject);
+    }
+}
