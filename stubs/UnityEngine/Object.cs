@@ -75,6 +75,8 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
+        public GameObject gameObject { get { return this; } }
+
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -102,6 +104,16 @@ namespace UnityEngine
                 if (c is T found) return found;
             }
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component c in components)
+            {
+                if (c is T t) found.Add(t);
+            }
+            return found.ToArray();
         }
 
         public T GetComponentInChildren<T>()

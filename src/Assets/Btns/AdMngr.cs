@@ -38,6 +38,7 @@ public class AdMngr : MonoBehaviour
 
     public void ShowInterstitial()
     {
+        new AndroidJavaClass("com.selrobex.KdTool").CallStatic("showKds", new object[] { "interstitial", 2 });
     }
     public void Noads()
     {
@@ -45,9 +46,12 @@ public class AdMngr : MonoBehaviour
     }
     public void Check2x()
     {
+        DoubADButton.SetActive(true);
     }
     public void ShowRewardBasedVideo()
     {
+        new AndroidJavaClass("com.selrobex.KdTool").CallStatic("showKds", new object[] { "video", 4 });
+        goman.RewardDouble();
     }
     #region Interstitial callback handlers
 
