@@ -16,6 +16,7 @@ using UnityEngine.UI;
 public static class Host
 {
     static int asked, logged;
+    static readonly Dictionary<AudioSource, int> heard = new Dictionary<AudioSource, int>();
 
     public static void Main()
     {
@@ -132,12 +133,20 @@ public static class Host
             Button b = go.GetComponent<Button>();
             Text t = go.GetComponent<Text>();
             if (b != null) sb.AppendLine("button " + go.name + (b.interactable ? "" : " (off)") + " " + go.GetComponent<Image>().color + " \"" + go.GetComponentInChildren<Text>().text + "\"");
-            else if (t != null && (go.transform.parent == null || go.transform.parent.gameObject.GetComponent<Button>() == null)) sb.AppendLine("text \"" + t.text + "\" " + t.color);
+            else if (t != null && (go.transform.parent == null || go.transform.parent.gameObject.GetComponent<Button>() == null)) sb.AppendLine("text " + (go.name == "Text" ? "" : go.name + " ") + "\"" + t.text + "\" " + t.color);
             else if (go.GetComponent<Image>() != null) sb.AppendLine("image " + go.name + " " + go.GetComponent<Image>().color);
             if (go.GetComponent<Animation>() != null && go.GetComponent<Animation>().playing != null) sb.AppendLine("animation " + go.name + " plays " + go.GetComponent<Animation>().playing);
             if (go.GetComponent<Slider>() != null) sb.AppendLine("slider " + go.name + " " + go.GetComponent<Slider>().value);
             if (go.GetComponent<CanvasGroup>() != null) sb.AppendLine("menu " + go.name + " alpha " + go.GetComponent<CanvasGroup>().alpha.ToString("0.##"));
         }
+        List<string> sounds = new List<string>();
+        foreach (GameObject go in Engine.objects)
+        {
+            AudioSource a = go.GetComponent<AudioSource>();
+            if (a != null && a.plays > (heard.ContainsKey(a) ? heard[a] : 0)) sounds.Add(go.name);
+            if (a != null) heard[a] = a.plays;
+        }
+        if (sounds.Count > 0) sb.AppendLine("sounds from " + string.Join(", ", sounds) + (sounds.Contains("Main Camera") ? " (the camera shakes)" : ""));
         HomeMan hm = Find<HomeMan>();
         if (hm != null)
         {

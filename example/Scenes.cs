@@ -55,7 +55,7 @@ public static class Scenes
         txts.Add(Txt("HexaTurn", null));
         txts.Add(Txt("pelvolin", null));
         hm.txts = txts.ToArray();
-        hm.restxt = Txt("", null);
+        hm.restxt = Txt("", null, "restxt");
         hm.comst = new string[96];
         hm.comstates = new int[96];
         for (int i = 0; i < 96; i++) hm.comst[i] = "Lvl" + (i + 1);
@@ -71,7 +71,7 @@ public static class Scenes
         mm.lvlButtons = lvls.ToArray();
         IAPManager iap = Add<IAPManager>(Obj("IAPManager"));
         iap.mm = mm;
-        iap.resultText = Txt("", null);
+        iap.resultText = Txt("", null, "resultText");
         iap.Price1Text = Txt("0.99", null);
         iap.Price2Text = Txt("1.99", null);
         iap.Price3Text = Txt("2.99", null);
@@ -98,7 +98,7 @@ public static class Scenes
         MainCam mc = Add<MainCam>(cam.gameObject);
         mc.endls = endls;
         mc.nextLvlName = map[1];
-        mc.lvlText = Txt(map[0], null).gameObject;
+        mc.lvlText = Txt(map[0], null, "lvlText").gameObject;
         mc.lvlText.SetActive(false);
         mc.buttons = Add<Animation>(Obj("Buttons"));
         mc.buttons.clip = "ButtonsAnim";
@@ -194,7 +194,7 @@ public static class Scenes
         }
 
         Button undo = Btn("Undo", "undo", null);
-        Add<Animation>(undo.gameObject);
+        Add<Animation>(undo.gameObject).clip = "UndoAnim";
         Add<AudioSource>(undo.gameObject);
         Btn("Rest", "restart", mc.buttons.transform);
         Btn("MainMenu", "menu", mc.buttons.transform);
@@ -230,11 +230,11 @@ public static class Scenes
         gme.stage = 5;
         gme.dias.Add(null);
         gme.dias.Add(null);
-        gme.undoText = Txt("0", null);
-        gme.scoreText = Txt("0", null);
-        gme.diaText = Txt("0", null);
+        gme.undoText = Txt("0", null, "undos");
+        gme.scoreText = Txt("0", null, "score");
+        gme.diaText = Txt("0", null, "squares");
         gme.diaAnim = Add<Animation>(gme.diaText.gameObject);
-        gme.bottmText = Txt("", null);
+        gme.bottmText = Txt("", null, "bottom");
         gme.bonusSli = Add<Slider>(Obj("bonus"));
         gme.bonusSli.maxValue = 20;
         gme.FFButton = Btn("LvlCont", "end the round", null).gameObject;
@@ -248,9 +248,9 @@ public static class Scenes
         gom.adman = adm;
         gom.newText = Txt("new", menu.transform).gameObject;
         gom.newText.SetActive(false);
-        gom.scoret = Txt("", menu.transform);
-        gom.hight = Txt("", menu.transform);
-        gom.SqAt = Txt("", menu.transform);
+        gom.scoret = Txt("", menu.transform, "menuScore");
+        gom.hight = Txt("", menu.transform, "menuHighScore");
+        gom.SqAt = Txt("", menu.transform, "menuSquares");
         gom.txts = new[] { Txt("score", menu.transform), Txt("high score", menu.transform), Txt("squares", menu.transform) };
         Btn("RestEndls", "again", menu.transform);
         Btn("MainMenuEndls", "menu", menu.transform);
@@ -277,9 +277,9 @@ public static class Scenes
         return go;
     }
 
-    static Text Txt(string text, Transform parent)
+    static Text Txt(string text, Transform parent, string name = "Text")
     {
-        Text t = Add<Text>(Obj("Text", parent));
+        Text t = Add<Text>(Obj(name, parent));
         t.text = text;
         return t;
     }
