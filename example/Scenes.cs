@@ -11,7 +11,8 @@ public static class Scenes
 {
     // A board scene: its text, the next scene, then its map: 'o' a hex with a square, 'A' a triangle,
     // 'D' a triangle that moves twice a turn, '.' a free hex; every second row stands half a hex to the right.
-    // In the endless mode the first square is on the board and the others wait as its extras.
+    // A board whose text is "Endless" is the endless mode: its first square is on the board, the others
+    // wait as its extras.
     public static readonly Dictionary<string, string> boards = new Dictionary<string, string>
     {
         { "Lvl1", "1.1 Lvl2 o..... .....A" },
@@ -92,7 +93,7 @@ public static class Scenes
     // A board scene: a level (GameManager, Pathfinding) or the endless mode (GameManEndless, PathfindingEndless).
     static void Board(string name, string[] map)
     {
-        bool endls = name == "Endless";
+        bool endls = map[0] == "Endless";
         Camera cam = Cam(new Color32(218, 220, 220, 255));
         Add<AudioSource>(cam.gameObject).clip = new AudioClip();
         MainCam mc = Add<MainCam>(cam.gameObject);
