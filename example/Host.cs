@@ -17,6 +17,8 @@ public static class Host
 {
     static int asked, logged;
     static readonly Dictionary<AudioSource, int> heard = new Dictionary<AudioSource, int>();
+    static readonly Dictionary<Text, string> seen = new Dictionary<Text, string>();
+    static readonly List<KeyValuePair<Text, string>> passing = new List<KeyValuePair<Text, string>>();
 
     public static void Main()
     {
@@ -33,15 +35,19 @@ public static class Host
         Engine.Reset();
         Engine.sceneBuilder = Scenes.Build;
         asked = logged = 0;
+        seen.Clear();
+        heard.Clear();
         return Do("load " + scene);
     }
 
     public static string Do(string line)
     {
         string said = Input(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        Watch();
         for (int i = 0; i < 600 && Engine.Pending; i++)
         {
             Engine.Frame();
+            Watch();
         }
         return said + Show();
     }
@@ -96,6 +102,18 @@ public static class Host
             }
         }
         return "no button " + w[0] + "\n";
+    }
+
+    // Keeps the texts that come up while the frames run, to tell of those gone again by the end.
+    static void Watch()
+    {
+        foreach (GameObject go in Engine.objects)
+        {
+            Text t = go.GetComponent<Text>();
+            if (t == null || !go.activeInHierarchy || (seen.ContainsKey(t) && seen[t] == t.text)) continue;
+            seen[t] = t.text;
+            if (t.text != "") passing.Add(new KeyValuePair<Text, string>(t, t.text));
+        }
     }
 
     public static T Find<T>() where T : Component
@@ -154,6 +172,11 @@ public static class Host
             hm.master.GetFloat("sfxs", out float sfx);
             sb.AppendLine("mixer Music " + music + ", sfxs " + sfx + (GameObject.Find("bgs(Clone)") ? ", music object bgs(Clone)" : ""));
         }
+        foreach (KeyValuePair<Text, string> p in passing)
+        {
+            if (p.Key.text != p.Value) sb.AppendLine("text " + p.Key.gameObject.name + " \"" + p.Value + "\" was shown for a while");
+        }
+        passing.Clear();
         for (; asked < Engine.asked.Count; asked++) sb.AppendLine("asked: " + Engine.asked[asked]);
         for (; logged < Engine.logged.Count; logged++) sb.AppendLine("log: " + Engine.logged[logged]);
         return sb.ToString();

@@ -235,6 +235,7 @@ public static class Scenes
         gme.scoreText = Txt("0", null, "score");
         gme.diaText = Txt("0", null, "squares");
         gme.diaAnim = Add<Animation>(gme.diaText.gameObject);
+        gme.diaAnim.clip = "DiaAnim";
         gme.bottmText = Txt("", null, "bottom");
         gme.bonusSli = Add<Slider>(Obj("bonus"));
         gme.bonusSli.maxValue = 20;
@@ -247,7 +248,7 @@ public static class Scenes
         GOMenu gom = Add<GOMenu>(menu);
         gom.gme = gme;
         gom.adman = adm;
-        gom.newText = Txt("new", menu.transform).gameObject;
+        gom.newText = Txt("new", menu.transform, "new").gameObject;
         gom.newText.SetActive(false);
         gom.scoret = Txt("", menu.transform, "menuScore");
         gom.hight = Txt("", menu.transform, "menuHighScore");
