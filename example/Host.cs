@@ -4,7 +4,7 @@
 //   NAME [n]    presses the button NAME: the public method of that name on the scene's scripts, with n
 //   esc [n]     presses Escape (n times, a frame apart)
 //   load NAME   opens a scene as the editor would
-// After each input it runs frames until nothing is pending, then prints what the scene shows.
+// After each input it runs a frame, then more until nothing is pending, then prints what the scene shows.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -44,7 +44,7 @@ public static class Host
     {
         string said = Input(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
         Watch();
-        for (int i = 0; i < 600 && Engine.Pending; i++)
+        for (int i = 0; i < 600 && (i == 0 || Engine.Pending); i++)
         {
             Engine.Frame();
             Watch();
