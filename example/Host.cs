@@ -78,7 +78,7 @@ public static class Host
         if (int.TryParse(w[0], out number))
         {
             if (wp == null || number < 0 || number >= wp.nodes.Count) return "no hex " + number + "\n";
-            wp.nodes[number].SendMessage("OnMouseUp");
+            wp.nodes[number].gameObject.SendMessage("OnMouseUp");
             return "";
         }
         GameObject triangle = GameObject.Find(w[0]);

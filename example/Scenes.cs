@@ -201,32 +201,23 @@ public static class Scenes
         Btn("MainMenu", "menu", mc.buttons.transform);
         Button freeze = Btn("FreezeEnPwr", "", null), doubleM = Btn("DoubleMPwr", "", null), fake = Btn("FakeTarPwr", "", null);
         Button delete = Btn("DeleteSqPwr", "", null), extra = Btn("ExtraPwr", "", null);
+        dynamic manager = endls ? gme : gm;      // the twin managers' fields have the same names
+        manager.Adm = adm;
+        manager.mc = mc;
+        manager.undoAnim = undo.GetComponent<Animation>();
+        manager.EnSfx = Add<AudioSource>(Obj("EnSfx"));
+        manager.Freezebutton = freeze;
+        manager.DoubleMbutton = doubleM;
+        manager.Ftarbutton = fake;
+        manager.Deletebutton = delete;
+        manager.Extrabutton = extra;
+        manager.FreezePwr = manager.deletePwr = 1;
+        manager.canClick = true;
         if (!endls)
         {
-            gm.Adm = adm;
-            gm.mc = mc;
-            gm.undoAnim = undo.GetComponent<Animation>();
-            gm.EnSfx = Add<AudioSource>(Obj("EnSfx"));
-            gm.Freezebutton = freeze;
-            gm.DoubleMbutton = doubleM;
-            gm.Ftarbutton = fake;
-            gm.Deletebutton = delete;
-            gm.Extrabutton = extra;
-            gm.FreezePwr = gm.DoublePwr = gm.deletePwr = 1;
-            gm.canClick = true;
+            gm.DoublePwr = 1;
             return;
         }
-        gme.Adm = adm;
-        gme.mc = mc;
-        gme.undoAnim = undo.GetComponent<Animation>();
-        gme.EnSfx = Add<AudioSource>(Obj("EnSfx"));
-        gme.Freezebutton = freeze;
-        gme.DoubleMbutton = doubleM;
-        gme.Ftarbutton = fake;
-        gme.Deletebutton = delete;
-        gme.Extrabutton = extra;
-        gme.FreezePwr = gme.deletePwr = 1;
-        gme.canClick = true;
         gme.endls = true;
         gme.stage = 5;
         gme.dias.Add(null);

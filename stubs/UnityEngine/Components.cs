@@ -81,12 +81,11 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1f;
         public int plays;           // how many times it was asked to sound
-        public bool isPlaying;
 
-        public void Play() { plays++; isPlaying = true; }
-        public void PlayDelayed(float delay) { Play(); }
+        public void Play() { plays++; }
+        public void PlayDelayed(float delay) { plays++; }
         public void PlayOneShot(AudioClip shot) { plays++; }
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }      // no sound plays here
     }
 
     public class CanvasGroup : Component
