@@ -108,13 +108,13 @@ public static class Scenes
         GameObject man = Obj(endls ? "GameManEndless" : "GameManager");
         GameManager gm = endls ? null : Add<GameManager>(man);
         GameManEndless gme = endls ? Add<GameManEndless>(man) : null;
+        dynamic manager = endls ? gme : gm;      // the twin managers' fields have the same names
         AdMngr adm = Add<AdMngr>(Obj("AdMngr"));
         adm.raInt = 0;
         adm.endls = endls;
         adm.gm = gm;
         WaypointPathfinder wp = Add<WaypointPathfinder>(Obj("WaypointPathfinder"));
-        List<GameObject> targs = endls ? gme.targs : gm.targs;
-        List<GameObject> faketargs = endls ? gme.faketargs : gm.faketargs;
+        List<GameObject> targs = manager.targs;
 
         List<Vector3> starts = new List<Vector3>();
         List<bool> doublers = new List<bool>();
@@ -153,7 +153,7 @@ public static class Scenes
             f.transform.position = new Vector3(0, -7, -1);
             Add<SpriteRenderer>(f);
             f.SetActive(false);
-            faketargs.Add(f);
+            manager.faketargs.Add(f);
         }
 
         for (int i = 0; i < starts.Count; i++)
@@ -169,29 +169,15 @@ public static class Scenes
             GameObject[] diaParts = { Obj("eaten"), Obj("fakeUsed") };
             diaParts[0].SetActive(false);
             diaParts[1].SetActive(false);
-            Vector3 look = starts[i] + new Vector3(0, 1, 0);
-            if (endls)
-            {
-                PathfindingEndless p = Add<PathfindingEndless>(en);
-                p.gm = gme;
-                p.targets.AddRange(targs);
-                p.lookposs.Add(look);
-                p.sprites = sprites;
-                p.diaParts = diaParts;
-                p.diaAnim = Obj("deleted");
-                gme.enemys.Add(p);
-            }
-            else
-            {
-                Pathfinding p = Add<Pathfinding>(en);
-                p.gm = gm;
-                p.targets.AddRange(targs);
-                p.lookposs.Add(look);
-                p.sprites = sprites;
-                p.diaParts = diaParts;
-                p.doubler = doublers[i];
-                gm.enemys.Add(p);
-            }
+            dynamic p = endls ? Add<PathfindingEndless>(en) : (Component)Add<Pathfinding>(en);
+            p.gm = manager;
+            p.targets.AddRange(targs);
+            p.lookposs.Add(starts[i] + new Vector3(0, 1, 0));
+            p.sprites = sprites;
+            p.diaParts = diaParts;
+            p.doubler = doublers[i];
+            if (endls) p.diaAnim = Obj("deleted");
+            manager.enemys.Add(p);
         }
 
         Button undo = Btn("Undo", "undo", null);
@@ -201,7 +187,6 @@ public static class Scenes
         Btn("MainMenu", "menu", mc.buttons.transform);
         Button freeze = Btn("FreezeEnPwr", "", null), doubleM = Btn("DoubleMPwr", "", null), fake = Btn("FakeTarPwr", "", null);
         Button delete = Btn("DeleteSqPwr", "", null), extra = Btn("ExtraPwr", "", null);
-        dynamic manager = endls ? gme : gm;      // the twin managers' fields have the same names
         manager.Adm = adm;
         manager.mc = mc;
         manager.undoAnim = undo.GetComponent<Animation>();

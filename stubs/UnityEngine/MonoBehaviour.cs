@@ -136,8 +136,7 @@ namespace UnityEngine
         // Takes an object out of the scene: a prefab, which only Instantiate copies bring in.
         public static void Prefab(GameObject go)
         {
-            go.Remove();
-            go.destroyed = false;
+            go.Remove(false);
         }
 
         // The key is down for the next frame.

@@ -165,10 +165,11 @@ namespace UnityEngine
             return go;
         }
 
-        internal void Remove()
+        // Takes the object and its children out of the scene, destroyed or kept aside as a prefab.
+        internal void Remove(bool destroy = true)
         {
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.Remove();
-            destroyed = true;
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.Remove(destroy);
+            destroyed = destroy;
             Engine.objects.Remove(this);
         }
     }
