@@ -154,13 +154,15 @@ public class MenuTests : Scene
         Start("Home");
         Assert.Contains("text restxt \"connection failed\" was shown for a while", Do("GPlaygames"));
         Assert.Equal("", Home().restxt.text);
+        for (int i = 0; i < 8; i++) Do("TurnnAch " + i);
+        Assert.Equal(1, PlayerPrefs.GetInt("HexaTurner"));
         Social.accept = true;
         Do("GPlaygames");
         Assert.Equal("logged in", Home().restxt.text);
         Assert.Equal(1, PlayerPrefs.GetInt("logged"));
         Do("AchUI");
         Assert.True(Asked("Social.ShowAchievementsUI"));
-        Do("TurnnAch 0", "TurnnAch 1", "TurnnAch 3");
+        Do("TurnnAch 0", "TurnnAch 0", "TurnnAch 1", "TurnnAch 3");
         Assert.Equal(0, Home().tAch);
         for (int i = 0; i < 8; i++) Do("TurnnAch " + i);
         Assert.True(Asked("Social.ReportProgress ACHIEVEMENT_ID_9"));
