@@ -26,7 +26,7 @@ public static class Scenes
         if (name == "Home") Home();
         else if (name == "Lvls") Lvls();
         else if (name == "Tutorial") Tutorial();
-        else if (boards.ContainsKey(name)) Board(name, boards[name].Split(' '));
+        else if (boards.ContainsKey(name)) Board(boards[name].Split(' '));
         else Debug.LogError("no scene " + name);
     }
 
@@ -91,7 +91,7 @@ public static class Scenes
     }
 
     // A board scene: a level (GameManager, Pathfinding) or the endless mode (GameManEndless, PathfindingEndless).
-    static void Board(string name, string[] map)
+    static void Board(string[] map)
     {
         bool endls = map[0] == "Endless";
         Camera cam = Cam(new Color32(218, 220, 220, 255));
