@@ -40,6 +40,10 @@ public class EndlessTests : Scene
         Assert.False(Node(49).blocked);
         Assert.DoesNotContain(Node(49), gme.nodesBlckd);
         Assert.Equal(9, Node(48).ucount);
+        int shakes = Shakes();
+        Do("40");
+        Assert.Equal(shakes + 1, Shakes());
+        Assert.Equal("10", Text("score"));
         Do("Undo");
         Assert.False(Node(40).blocked);
         Assert.Equal(1, Node(41).ucount);
@@ -47,7 +51,7 @@ public class EndlessTests : Scene
         Do("Undo", "Undo");
         Assert.Equal("7", Text("score"));
         Assert.Equal("0", Text("undos"));
-        int shakes = Shakes();
+        shakes = Shakes();
         Assert.Contains("text bottom \"no undos left\" was shown for a while", Do("Undo"));
         Assert.Equal(shakes + 1, Shakes());
         Assert.Equal("7", Text("score"));
@@ -119,6 +123,8 @@ public class EndlessTests : Scene
         Start("Endless");
         Do("30", "40", "20", "LvlCont", "ShowRewardBasedVideo");
         Assert.True(Asked("com.selrobex.KdTool.showKds(video, 4)"));
+        Assert.Equal("0 + 3", Text("menuSquares"));
+        Assert.Contains("ShowRewardBasedVideo can't be pressed now", Do("ShowRewardBasedVideo"));
         Assert.Equal("0 + 3", Text("menuSquares"));
         Assert.Equal(3, PlayerPrefs.GetInt("StSq"));
         Do("Leaderboards");

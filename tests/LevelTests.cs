@@ -17,30 +17,31 @@ public class LevelTests : Scene
     }
 
     [Fact]
-    public void ATapOnASquareOrATriangleBlocksNothingAndShakesTheCamera()
+    public void ATapOnASquareATriangleOrABlockedHexBlocksNothingAndShakesTheCamera()
     {
         Start("Lvl1");
-        Do("0", "11");
+        GameManager gm = Find<GameManager>();
+        Do("0", "11", "2", "2");
         Assert.False(Node(0).blocked);
         Assert.False(Node(11).blocked);
-        Assert.Equal(11, Hex("e0"));
-        Assert.Empty(Find<GameManager>().turnsActs);
-        Assert.Equal(2, Shakes());
-    }
-
-    [Fact]
-    public void ATapOnABlockedHexPassesTheTurnAndUndoKeepsTheHexBlocked()
-    {
-        Start("Lvl1");
-        Do("2", "2");
-        GameManager gm = Find<GameManager>();
-        Assert.Equal(9, Hex("e0"));
-        Assert.Equal(new[] { 0, 1 }, gm.turnsActs);
-        Assert.Equal(2, gm.nodesBlckd.Count);
-        Do("Undo");
         Assert.Equal(10, Hex("e0"));
-        Assert.True(Node(2).blocked);
-        Assert.Single(gm.nodesBlckd);
+        Assert.Equal(new[] { 0 }, gm.turnsActs);
+        Assert.Equal(3, Shakes());
+        Do("Undo");
+        Assert.False(Node(2).blocked);
+        Assert.Equal(11, Hex("e0"));
+        Assert.Empty(gm.turnsActs);
+        Assert.Empty(gm.nodesBlckd);
+
+        // e1 stays frozen on 13 when e0 walks off: the hex is still taken
+        Start("Lvl2");
+        Do("FakeTarPwr", "13", "3", "19", "FreezeEnPwr", "e1", "1");
+        Assert.Equal(13, Hex("e1"));
+        Assert.NotEqual(13, Hex("e0"));
+        int shakes = Shakes();
+        Do("13");
+        Assert.False(Node(13).blocked);
+        Assert.Equal(shakes + 1, Shakes());
     }
 
     [Fact]
@@ -180,6 +181,11 @@ public class LevelTests : Scene
         Pathfinding e0 = GameObject.Find("e0").GetComponent<Pathfinding>();
         Assert.DoesNotContain(square0, e0.targets);
         Assert.Equal(Node(16).dia.transform.position, e0.Path[e0.Path.Count - 1]);
+
+        // with no square left the level is won at once
+        Start("Lvl1");
+        Do("DeleteSqPwr", "0");
+        Assert.Equal("Lvl2", SceneName());
     }
 
     [Fact]

@@ -343,7 +343,7 @@ public class Pathfinding : MonoBehaviour
         yield return new WaitForSeconds(.05f);
 
         if (targets.Count <= 0)
-        { dline = false; gm.CanClickCont(); }
+        { dline = false; gm.CanClickCont(); gm.EnCont(); }
         else { gm.CanClickCont(); }
     }
 

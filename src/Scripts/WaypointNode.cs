@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // One hex of the board; the engine sends it OnMouseUp when the player taps it.
-// TurnAction(1) ("enAct"), which no other file makes, is read as a tap on a hex that is already blocked:
-// it passes the turn and blocks nothing new. In levels the hex joins nodesBlckd again, and UndoDouble
-// leaves it blocked when the manager takes that entry back. In endless its count runs on unchanged: the
-// plainer reading, under which no tap restarts a count, so doubleCounter and postDoubleCounter stay
-// false and Counter() and UndoNode() go by ucount alone.
+// A hex that is already blocked can't take the tap: the camera shakes, as on a square or a triangle.
+// So nothing in this project makes TurnAction(1) ("enAct"), and UndoDouble stays as the managers call it.
+// No tap restarts an endless count, so doubleCounter and postDoubleCounter stay false and Counter() and
+// UndoNode() go by ucount alone.
 public class WaypointNode : MonoBehaviour
 {
     public GameManager gm;
@@ -21,7 +20,7 @@ public class WaypointNode : MonoBehaviour
     public bool doubleCounter;
     public bool postDoubleCounter;
 
-    bool enOn;      //a triangle stands here
+    int enOn;       //the triangles that stand here
     bool faked;     //a fake target stands here
     bool dark;
     SpriteRenderer sr;
@@ -39,7 +38,7 @@ public class WaypointNode : MonoBehaviour
         {
             return;
         }
-        bool free = !blocked && !enOn && !faked && !(dia != null && dia.activeSelf);
+        bool free = !blocked && enOn == 0 && !faked && !(dia != null && dia.activeSelf);
         if (endls ? gme.gameOverUndo : gm.gameOverUndo)
         {
             CamShake();
@@ -64,11 +63,6 @@ public class WaypointNode : MonoBehaviour
                 TurnAction(8);
             }
             else { CamShake(); }
-        }
-        else if (blocked)
-        {
-            if (!endls) { gm.nodesBlckd.Add(this); }
-            TurnAction(1);
         }
         else if (free)
         {
@@ -113,18 +107,22 @@ public class WaypointNode : MonoBehaviour
 
     public void UndoDouble()
     {
-        //the hex stays blocked: the entry the manager takes back was all the tap added
+        //the managers' undo of a TurnAction(1), which nothing here makes
     }
 
     public void OnEnColor()
     {
-        enOn = true;
+        enOn++;
         sr.color = dark ? new Color32(100, 100, 100, 255) : new Color32(159, 160, 160, 255);
     }
 
     public void OutEnColor()
     {
-        enOn = false;
+        enOn--;
+        if (enOn > 0)
+        {
+            return;
+        }
         if (undon)      //the fake target here is back when undo gave it, else used up
         {
             faked = endls ? gme.undOnE : gm.undOnE;

@@ -51,6 +51,7 @@ public class AdMngr : MonoBehaviour
     public void ShowRewardBasedVideo()
     {
         new AndroidJavaClass("com.selrobex.KdTool").CallStatic("showKds", new object[] { "video", 4 });
+        DoubADButton.SetActive(false);
         goman.RewardDouble();
     }
     #region Interstitial callback handlers
