@@ -1,7 +1,8 @@
 // The start: a console host that does the engine's part for the game's scripts (Unity is not rebuilt).
 // It opens the scene "Home"; then each line typed is one input:
 //   a number    taps that hex                   e0, e1, ...   taps that triangle
-//   NAME [n]    presses the button NAME: the public method of that name on the scene's scripts, with n
+//   NAME [n]    presses the button of that name that the scene shows: named after the method it calls,
+//               with its number where the method takes one (a level's name in the levels menu)
 //   esc [n]     presses Escape (n times, a frame apart)
 //   load NAME   opens a scene as the editor would
 // After each input it runs a frame, then more until nothing is pending, then prints what the scene shows.
@@ -62,6 +63,7 @@ public static class Host
         }
         if (w[0] == "load" && w.Length > 1)
         {
+            if (!Scenes.Has(w[1])) return "no scene " + w[1] + "\n";
             SceneManager.LoadScene(w[1], LoadSceneMode.Single);
             return "";
         }
@@ -87,29 +89,29 @@ public static class Host
             triangle.SendMessage("OnMouseUp");
             return "";
         }
-        GameObject button = Engine.objects.Find(go => go.name == w[0] && go.GetComponent<Button>() != null);
-        if (button != null && (!button.activeInHierarchy || !button.GetComponent<Button>().interactable))
+        string name = string.Join(" ", w);
+        List<GameObject> buttons = Engine.objects.FindAll(go => go.name == name && go.GetComponent<Button>() != null);
+        GameObject button = buttons.Find(go => go.activeInHierarchy && go.GetComponent<Button>().interactable);
+        if (buttons.Count == 0) return "no button " + name + "\n";
+        if (button == null) return name + " can't be pressed now\n";
+        try
         {
-            return w[0] + " can't be pressed now\n";
+            button.GetComponent<Button>().onClick.Invoke();
         }
-        foreach (MonoBehaviour mb in Scripts())
+        catch (TargetInvocationException e)
         {
-            MethodInfo m = mb.GetType().GetMethod(w[0], BindingFlags.Public | BindingFlags.Instance, withNumber ? new[] { typeof(int) } : Type.EmptyTypes);
-            if (m != null)
-            {
-                m.Invoke(mb, withNumber ? new object[] { n } : null);
-                return "";
-            }
+            Engine.Fail(e.InnerException);
         }
-        return "no button " + w[0] + "\n";
+        return "";
     }
 
-    // Keeps the texts that come up while the frames run, to tell of those gone again by the end.
+    // Keeps the texts that come up while the frames run, to tell of those changed or hidden again by the end.
     static void Watch()
     {
         foreach (GameObject go in Engine.objects)
         {
             Text t = go.GetComponent<Text>();
+            if (t != null && !go.activeInHierarchy) seen.Remove(t);
             if (t == null || !go.activeInHierarchy || (seen.ContainsKey(t) && seen[t] == t.text)) continue;
             seen[t] = t.text;
             if (t.text != "") passing.Add(new KeyValuePair<Text, string>(t, t.text));
@@ -123,16 +125,6 @@ public static class Host
             if (go.activeInHierarchy && go.GetComponent<T>() != null) return go.GetComponent<T>();
         }
         return null;
-    }
-
-    static List<MonoBehaviour> Scripts()
-    {
-        List<MonoBehaviour> found = new List<MonoBehaviour>();
-        foreach (GameObject go in Engine.objects.ToArray())
-        {
-            if (go.activeInHierarchy) found.AddRange(go.GetComponents<MonoBehaviour>());
-        }
-        return found;
     }
 
     public static string Show()
@@ -174,7 +166,7 @@ public static class Host
         }
         foreach (KeyValuePair<Text, string> p in passing)
         {
-            if (p.Key.text != p.Value) sb.AppendLine("text " + p.Key.gameObject.name + " \"" + p.Value + "\" was shown for a while");
+            if (p.Key.text != p.Value || (p.Key.gameObject != null && !p.Key.gameObject.activeInHierarchy)) sb.AppendLine("text " + p.Key.gameObject.name + " \"" + p.Value + "\" was shown for a while");
         }
         passing.Clear();
         for (; asked < Engine.asked.Count; asked++) sb.AppendLine("asked: " + Engine.asked[asked]);

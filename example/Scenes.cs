@@ -5,20 +5,22 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class Scenes
 {
-    // A board scene: its text, the next scene, then its map: 'o' a hex with a square, 'A' a triangle,
+    // A board scene: its text, the next scene, the power that its extra button gives (ExtraPwr n: 0 double
+    // move, 1 freeze, 2 fake target, 3 delete), then its map: 'o' a hex with a square, 'A' a triangle,
     // 'D' a triangle that moves twice a turn, '.' a free hex; every second row stands half a hex to the right.
     // A board whose text is "Endless" is the endless mode: its first square is on the board, the others
     // wait as its extras.
     public static readonly Dictionary<string, string> boards = new Dictionary<string, string>
     {
-        { "Lvl1", "1.1 Lvl2 o..... .....A" },
-        { "Lvl2", "1.2 Lvl3 o......A ........ o......A" },
-        { "Lvl3", "1.3 Lvls o....... .......D" },
-        { "Endless", "Endless Endless ..o.... ....... o.....o ...A... o.....o ....... ..o...o" },
+        { "Lvl1", "1.1 Lvl2 1 o..... .....A" },
+        { "Lvl2", "1.2 Lvl3 3 o......A ........ o......A" },
+        { "Lvl3", "1.3 Lvls 0 o....... .......D" },
+        { "Endless", "Endless Endless 2 ..o.... ....... o.....o ...A... o.....o ....... ..o...o" },
     };
 
     public static void Build(string name)
@@ -28,6 +30,11 @@ public static class Scenes
         else if (name == "Tutorial") Tutorial();
         else if (boards.ContainsKey(name)) Board(boards[name].Split(' '));
         else Debug.LogError("no scene " + name);
+    }
+
+    public static bool Has(string name)
+    {
+        return name == "Home" || name == "Lvls" || name == "Tutorial" || boards.ContainsKey(name);
     }
 
     static void Home()
@@ -60,6 +67,11 @@ public static class Scenes
         hm.comst = new string[96];
         hm.comstates = new int[96];
         for (int i = 0; i < 96; i++) hm.comst[i] = "Lvl" + (i + 1);
+        foreach (string m in new[] { "LoadLvls", "OpenCloseOptions", "OpenCloseInfo", "Lang", "MusicOnf", "SfxOnf", "DarkSwitch", "GPlaygames", "AchUI", "EmailUs", "Eric", "Fb", "Tw", "Rate" })
+        {
+            Btn(m, "", null, hm);
+        }
+        for (int i = 0; i < 8; i++) Btn("TurnnAch " + i, "", null, hm);
     }
 
     static void Lvls()
@@ -67,17 +79,23 @@ public static class Scenes
         Cam(new Color32(218, 220, 220, 255));
         MainMan mm = Add<MainMan>(Obj("MainMan"));
         List<Button> lvls = new List<Button>();
-        foreach (string lvl in boards.Keys) lvls.Add(Btn(lvl, lvl, null));
+        foreach (string lvl in boards.Keys)
+        {
+            Button b = Btn(lvl, lvl, null, null);
+            b.onClick.AddListener(() => SceneManager.LoadScene(lvl, LoadSceneMode.Single));
+            if (!boards[lvl].StartsWith("Endless")) lvls.Add(b);      // the endless mode is open from the start
+        }
         for (int i = 1; i < lvls.Count; i++) lvls[i].interactable = false;
         mm.lvlButtons = lvls.ToArray();
         IAPManager iap = Add<IAPManager>(Obj("IAPManager"));
         iap.mm = mm;
         iap.resultText = Txt("", null, "resultText");
-        iap.Price1Text = Txt("0.99", null);
-        iap.Price2Text = Txt("1.99", null);
-        iap.Price3Text = Txt("2.99", null);
         iap.RemoveAdsButton = Obj("RemoveAds");
         iap.IAPpnel = Obj("IAPpanel");
+        iap.Price1Text = Txt("0.99", iap.IAPpnel.transform);
+        iap.Price2Text = Txt("1.99", iap.IAPpnel.transform);
+        iap.Price3Text = Txt("2.99", iap.IAPpnel.transform);
+        foreach (string m in new[] { "BuyRAds", "BuyRAdsUnlock", "BuyRAdsUnlockPlus", "RestorePurchases" }) Btn(m, "", iap.IAPpnel.transform, iap);
         GameObject sound = Obj("SlideSound");
         Add<AudioSource>(sound);
         Add<DontDoDest>(sound);
@@ -118,12 +136,12 @@ public static class Scenes
 
         List<Vector3> starts = new List<Vector3>();
         List<bool> doublers = new List<bool>();
-        for (int r = 2; r < map.Length; r++)
+        for (int r = 3; r < map.Length; r++)
         {
             for (int c = 0; c < map[r].Length; c++)
             {
                 GameObject hex = Obj("hex" + wp.nodes.Count, null, "Waypoint");
-                hex.transform.position = new Vector3(c + (r % 2) * 0.5f, -(r - 2) * 0.866f, 0);
+                hex.transform.position = new Vector3(c + (r - 3) % 2 * 0.5f, -(r - 3) * 0.866f, 0);
                 Add<SpriteRenderer>(hex);
                 Add<BoxCollider>(hex).size = new Vector3(0.5f, 0.5f, 2f);
                 WaypointNode node = Add<WaypointNode>(hex);
@@ -180,13 +198,14 @@ public static class Scenes
             manager.enemys.Add(p);
         }
 
-        Button undo = Btn("Undo", "undo", null);
+        Button undo = Btn("Undo", "undo", null, manager);
         Add<Animation>(undo.gameObject).clip = "UndoAnim";
         Add<AudioSource>(undo.gameObject);
-        Btn("Rest", "restart", mc.buttons.transform);
-        Btn("MainMenu", "menu", mc.buttons.transform);
-        Button freeze = Btn("FreezeEnPwr", "", null), doubleM = Btn("DoubleMPwr", "", null), fake = Btn("FakeTarPwr", "", null);
-        Button delete = Btn("DeleteSqPwr", "", null), extra = Btn("ExtraPwr", "", null);
+        Btn("Rest", "restart", mc.buttons.transform, mc);
+        Btn("MainMenu", "menu", mc.buttons.transform, mc);
+        Button freeze = Btn("FreezeEnPwr", "", null, manager), doubleM = Btn("DoubleMPwr", "", null, manager), fake = Btn("FakeTarPwr", "", null, manager);
+        Button delete = Btn("DeleteSqPwr", "", null, manager), extra = Btn("ExtraPwr " + map[2], "", null, manager);
+        Btn("Noads", "", null, adm);
         manager.Adm = adm;
         manager.mc = mc;
         manager.undoAnim = undo.GetComponent<Animation>();
@@ -215,7 +234,7 @@ public static class Scenes
         gme.bottmText = Txt("", null, "bottom");
         gme.bonusSli = Add<Slider>(Obj("bonus"));
         gme.bonusSli.maxValue = 20;
-        gme.FFButton = Btn("LvlCont", "end the round", null).gameObject;
+        gme.FFButton = Btn("LvlCont", "end the round", null, gme).gameObject;
         gme.FFButton.SetActive(false);
 
         GameObject menu = Obj("GoMenu");
@@ -230,11 +249,11 @@ public static class Scenes
         gom.hight = Txt("", menu.transform, "menuHighScore");
         gom.SqAt = Txt("", menu.transform, "menuSquares");
         gom.txts = new[] { Txt("score", menu.transform), Txt("high score", menu.transform), Txt("squares", menu.transform) };
-        Btn("RestEndls", "again", menu.transform);
-        Btn("MainMenuEndls", "menu", menu.transform);
-        Btn("Leaderboards", "leaderboard", menu.transform);
+        Btn("RestEndls", "again", menu.transform, mc);
+        Btn("MainMenuEndls", "menu", menu.transform, mc);
+        Btn("Leaderboards", "leaderboard", menu.transform, gom);
         adm.goman = gom;
-        adm.DoubADButton = Btn("ShowRewardBasedVideo", "2x", menu.transform).gameObject;
+        adm.DoubADButton = Btn("ShowRewardBasedVideo", "2x", menu.transform, adm).gameObject;
         adm.DoubADButton.SetActive(false);
         menu.SetActive(false);
     }
@@ -262,12 +281,19 @@ public static class Scenes
         return t;
     }
 
-    // A button is named by the method it calls; its label is a child.
-    static Button Btn(string method, string label, Transform parent)
+    // A button is named by the target's method that it calls, with its number where the method takes one;
+    // its label is a child.
+    static Button Btn(string name, string label, Transform parent, object target)
     {
-        Button b = Add<Button>(Obj(method, parent));
+        Button b = Add<Button>(Obj(name, parent));
         Add<Image>(b.gameObject).color = new Color32(112, 112, 112, 255);
         Txt(label, b.transform);
+        string[] w = name.Split(' ');
+        if (target != null)
+        {
+            MethodInfo m = target.GetType().GetMethod(w[0], w.Length > 1 ? new[] { typeof(int) } : System.Type.EmptyTypes);
+            b.onClick.AddListener(() => m.Invoke(target, w.Length > 1 ? new object[] { int.Parse(w[1]) } : null));
+        }
         return b;
     }
 

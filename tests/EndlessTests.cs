@@ -8,7 +8,7 @@ public class EndlessTests : Scene
     // A long run: the triangle starts far from the squares, so that turns can pass.
     static EndlessTests()
     {
-        Scenes.boards["Run"] = "Endless Endless o.....o.o.o.o.o.o" + new string('.', 33) + " " + new string('.', 49) + "A";
+        Scenes.boards["Run"] = "Endless Endless 2 o.....o.o.o.o.o.o" + new string('.', 33) + " " + new string('.', 49) + "A";
     }
 
     static List<string> Taps(int from, int count)

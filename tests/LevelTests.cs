@@ -198,7 +198,7 @@ public class LevelTests : Scene
         Assert.Equal(2, gm.FreezePwr);
         Assert.Equal("2", gm.Freezebutton.GetComponentInChildren<Text>().text);
         Assert.True(gm.canFreeze);
-        Assert.Equal("ExtraPwr can't be pressed now\n", Do("ExtraPwr 0").Substring(0, 30));
+        Assert.StartsWith("ExtraPwr 1 can't be pressed now\n", Do("ExtraPwr 1"));
         Do("2", "8");
         Assert.Equal(1, PlayerPrefs.GetInt("Lvl1"));
         Assert.Equal(0, PlayerPrefs.GetInt("NoExtLvl"));

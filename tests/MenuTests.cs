@@ -184,12 +184,16 @@ public class MenuTests : Scene
     }
 
     [Fact]
-    public void PlayLoadsTheLevelsMenu()
+    public void PlayLoadsTheLevelsMenuWhereTheFirstLevelAndTheEndlessModeOpen()
     {
         Start("Home");
         Do("LoadLvls");
         Assert.Equal("Lvls", SceneName());
         Assert.Equal(2, PlayerPrefs.GetInt("From"));
+        Do("Lvl1");
+        Assert.Equal("Lvl1", SceneName());
+        Do("load Lvls", "Endless");
+        Assert.Equal("Endless", SceneName());
     }
 
     [Fact]
@@ -200,6 +204,16 @@ public class MenuTests : Scene
         Assert.False(iap.RemoveAdsButton.activeSelf);
         Assert.False(iap.IAPpnel.activeSelf);
         Assert.False(Find<MainMan>().lvlButtons[1].interactable);
+        Assert.StartsWith("Lvl2 can't be pressed now", Do("Lvl2"));
+        Assert.StartsWith("BuyRAds can't be pressed now", Do("BuyRAds"));
+        iap.BuyRAds();
+        iap.BuyRAdsUnlock();
+        iap.BuyRAdsUnlockPlus();
+        iap.RestorePurchases();
+        Assert.Contains("====> BuyProductID:remove_ads", Engine.logged);
+        Assert.Contains("====> BuyProductID:remove_ads_unlock", Engine.logged);
+        Assert.Contains("====> BuyProductID:remove_ads_unlock_plus", Engine.logged);
+        Assert.Contains("====> RestorePurchases", Engine.logged);
         PlayerPrefs.SetInt("unlock", 2);
         PlayerPrefs.SetInt("StSq", 4);
         Do("load Lvls");
@@ -207,11 +221,8 @@ public class MenuTests : Scene
         Assert.Equal(54, PlayerPrefs.GetInt("StSq"));
         Do("load Lvls");
         Assert.Equal(54, PlayerPrefs.GetInt("StSq"));
-        Do("BuyRAds", "BuyRAdsUnlock", "BuyRAdsUnlockPlus", "RestorePurchases");
-        Assert.Contains("====> BuyProductID:remove_ads", Engine.logged);
-        Assert.Contains("====> BuyProductID:remove_ads_unlock", Engine.logged);
-        Assert.Contains("====> BuyProductID:remove_ads_unlock_plus", Engine.logged);
-        Assert.Contains("====> RestorePurchases", Engine.logged);
+        Do("Lvl2");
+        Assert.Equal("Lvl2", SceneName());
     }
 
     [Fact]

@@ -50,11 +50,18 @@ namespace UnityEngine
             Debug.Log(message);
         }
 
-        // Calls the script's method of that name (of any access), when it has one.
+        // Calls the script's method of that name (of any access), when it has one; what it throws is logged.
         internal void Call(string methodName, object arg = null)
         {
             MethodInfo m = Method(methodName, arg == null ? 0 : 1) ?? Method(methodName, 0);
-            if (m != null) m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { arg });
+            try
+            {
+                if (m != null) m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { arg });
+            }
+            catch (TargetInvocationException e)
+            {
+                Engine.Fail(e.InnerException);
+            }
         }
 
         MethodInfo Method(string methodName, int parameters)
@@ -175,6 +182,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            if (nextScene != null) Load();
             frame++;
             time += Time.deltaTime;
             key = nextKey;
@@ -221,13 +229,27 @@ namespace UnityEngine
             {
                 if (d.Value <= time + 1e-6) { doomed.Remove(d); d.Key.Remove(); }
             }
-
-            if (nextScene != null) Load();
         }
 
+        // As the engine does, an exception thrown by a script is logged and the frame goes on.
+        public static void Fail(Exception e)
+        {
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace.Split('\n')[0].Trim());
+        }
+
+        // A coroutine that throws is dropped.
         internal static void Step(Routine r)
         {
-            if (!r.steps.MoveNext())
+            bool more = false;
+            try
+            {
+                more = r.steps.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Fail(e);
+            }
+            if (!more)
             {
                 routines.Remove(r);
                 return;

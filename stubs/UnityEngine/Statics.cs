@@ -110,7 +110,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        // As in Unity, the load happens at the end of the frame.
+        // As in Unity, the load waits for the frame to end: it happens as the next frame starts.
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             Engine.nextScene = sceneName;

@@ -1,5 +1,8 @@
 // Stand-in for Unity's UI (UnityEngine.UI) and UnityEngine.Events: no drawing; the elements keep the
-// values the scripts set. The host presses a button by the name of the method it calls.
+// values the scripts set. The host presses a button that is shown: its onClick runs what the scene wired.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
 namespace UnityEngine.UI
 {
     public class Text : Component
@@ -22,6 +25,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public ColorBlock colors;
+        public UnityEvent onClick = new UnityEvent();
     }
 
     public class Slider : Component
@@ -41,8 +45,21 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
-    // AdMngr imports this namespace; nothing in it is called.
+    public delegate void UnityAction();
+
+    // What a button calls when pressed, as the scene wires it.
     public class UnityEvent
     {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            calls.Add(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in calls) call();
+        }
     }
 }
