@@ -112,7 +112,7 @@ public static class Host
         {
             Text t = go.GetComponent<Text>();
             if (t != null && !go.activeInHierarchy) seen.Remove(t);
-            if (t == null || !go.activeInHierarchy || (seen.ContainsKey(t) && seen[t] == t.text)) continue;
+            if (t == null || !go.activeInHierarchy || seen.GetValueOrDefault(t) == t.text) continue;
             seen[t] = t.text;
             if (t.text != "") passing.Add(new KeyValuePair<Text, string>(t, t.text));
         }

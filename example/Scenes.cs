@@ -288,9 +288,9 @@ public static class Scenes
         Button b = Add<Button>(Obj(name, parent));
         Add<Image>(b.gameObject).color = new Color32(112, 112, 112, 255);
         Txt(label, b.transform);
-        string[] w = name.Split(' ');
         if (target != null)
         {
+            string[] w = name.Split(' ');
             MethodInfo m = target.GetType().GetMethod(w[0], w.Length > 1 ? new[] { typeof(int) } : System.Type.EmptyTypes);
             b.onClick.AddListener(() => m.Invoke(target, w.Length > 1 ? new object[] { int.Parse(w[1]) } : null));
         }
