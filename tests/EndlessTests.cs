@@ -9,6 +9,8 @@ public class EndlessTests : Scene
     static EndlessTests()
     {
         Scenes.boards["Run"] = "Endless Endless 2 o.....o.o.o.o.o.o" + new string('.', 33) + " " + new string('.', 49) + "A";
+        // The square on the board has one way in; every waiting square lies close to the triangle.
+        Scenes.boards["Ring"] = "Endless Endless 2 o .ooo oAo ooo";
     }
 
     static List<string> Taps(int from, int count)
@@ -71,6 +73,11 @@ public class EndlessTests : Scene
         Do(Taps(49, 5).ToArray());
         Assert.Equal(2, gme.targs.Count);
         Assert.Equal(2, gme.turnsActs.FindAll(a => a == 11).Count);
+
+        Do("load Ring", "1");
+        Assert.Equal("1", Text("squares"));
+        Assert.Single(Find<GameManEndless>().targs);
+        Assert.Equal(new[] { 0, 12, 11 }, Find<GameManEndless>().turnsActs);
     }
 
     [Fact]
@@ -90,6 +97,10 @@ public class EndlessTests : Scene
         Assert.Contains(Find<GameManEndless>().targs, t => t.tag == "fake");
         Do("Undo");
         Assert.Equal("3", Text("squares"));
+        Do("ExtraPwr 2", "46");
+        GameManEndless gme = Find<GameManEndless>();
+        Assert.Equal("", gme.Ftarbutton.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.Equal("fake", gme.targs[gme.targs.Count - 1].tag);
     }
 
     [Fact]

@@ -129,6 +129,14 @@ public class MenuTests : Scene
         Do("SfxOnf");
         Assert.Equal(0, Mixer("sfxs"));
         Assert.Equal("(89,89,89)", Home().sfxImage.color.ToString());
+
+        Start("Lvls");
+        PlayerPrefs.SetInt("sfx", -80);
+        Do("load Home");
+        Assert.NotNull(GameObject.Find("bgs(Clone)"));
+        Do("MusicOnf");
+        Assert.Equal(-80, Mixer("Music"));
+        Assert.Null(GameObject.Find("bgs(Clone)"));
     }
 
     [Fact]

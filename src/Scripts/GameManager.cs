@@ -212,6 +212,7 @@ public class GameManager : MonoBehaviour
                     targs.RemoveAt(i);
                     nodesFakedDone.Add(nodesFaked[nodesFaked.Count - fe]);
                     nodesFaked.RemoveAt(nodesFaked.Count - fe);
+                    i--;
                 }
             }
             EnemPathCheck();

@@ -328,6 +328,7 @@ public class MainCam : MonoBehaviour
         }
 
         TurninAch(turns);
+        sliding = true;
         EndSlide();
     }
 

@@ -77,6 +77,8 @@ public class GameManEndless : MonoBehaviour {
         Debug.LogError("===>endless start!");
         AndroidJavaClass KdTool = new AndroidJavaClass("com.selrobex.KdTool");
         KdTool.CallStatic ("showKds", new object[]{ "interstitial", 2 });
+        StartingSq = PlayerPrefs.GetInt ("StSq");
+        diaCount = StartingSq;
 
         if (PlayerPrefs.GetInt ("Dark") == 1) {
             darkMode = true;
@@ -121,8 +123,6 @@ public class GameManEndless : MonoBehaviour {
         clickSound = undoAnim.GetComponent<AudioSource> ();
 
 
-        StartingSq = PlayerPrefs.GetInt ("StSq");
-        diaCount = StartingSq;
         diaText.text = diaCount.ToString ();
         ssfx = PlayerPrefs.GetInt ("sfx");
         if (ssfx == 0 && GameObject.Find("bgs(Clone)")) {
@@ -440,7 +440,6 @@ public class GameManEndless : MonoBehaviour {
                         nodesFaked [nodesFaked.Count - 1].undon = false;
                         nodesFaked [nodesFaked.Count - 1].OutFakeColor ();
                         nodesFaked.RemoveAt (nodesFaked.Count - 1);
-                        FaketarPwr++;
                         diaCount = diaCount + 3;
                         diaText.text = diaCount.ToString ();
 
@@ -686,6 +685,7 @@ public class GameManEndless : MonoBehaviour {
                     savedNum.RemoveAt (0);
                 }
                 targs.RemoveAt (i);
+                i--;
                 TurnAction (12);
             }
         }
@@ -793,7 +793,7 @@ public class GameManEndless : MonoBehaviour {
                                 extras.RemoveAt (p);
                                 extRandom--;
                             } else {
-                                if (distanceRandom > 4) {
+                                if (distanceRandom >= 0) {
                                     distanceRandom = distanceRandom - 2;
                                     extRandom = 6;
                                 }
@@ -806,7 +806,7 @@ public class GameManEndless : MonoBehaviour {
                                 extRandom--;
                             } else {
 
-                                if (distanceRandom > 2) {
+                                if (distanceRandom >= 0) {
                                     distanceRandom = distanceRandom - 2;
                                     extRandom = 6;
                                 }
@@ -818,7 +818,7 @@ public class GameManEndless : MonoBehaviour {
                                 extras.RemoveAt (p);
                                 extRandom--;
                             } else {
-                                if (distanceRandom > 2) {
+                                if (distanceRandom >= 0) {
                                     distanceRandom = distanceRandom - 2;
                                     extRandom = 6;
                                 }
@@ -957,7 +957,6 @@ public class GameManEndless : MonoBehaviour {
         KdTool.CallStatic ("showKds", new object[]{ "video", 4 });
         Extrabutton.interactable = false;
         TurnAction (9);
-        usedExtra = true;
         eu = w;
         if (eu == 0) {
  
@@ -984,7 +983,7 @@ public class GameManEndless : MonoBehaviour {
             FreezeEnPwr ();
 
         } else if (eu == 2) {
-            if (FaketarPwr >= 1) {
+            if (faketargs.Count >= 1) {
                 GameObject zz = Instantiate (faketargs [0], new Vector3 (0, -7, -1), Quaternion.identity) as GameObject;
                 faketargs.Add (zz);
             } else if (faketargsDone.Count >= 1) {
