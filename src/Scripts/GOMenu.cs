@@ -76,8 +76,6 @@ public class GOMenu : MonoBehaviour {
         
     }
 
-    static System.Action<bool> gs;
-    static System.Action<bool> gt;
     public void Leaderboards()
     {
 

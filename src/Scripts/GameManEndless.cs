@@ -75,8 +75,7 @@ public class GameManEndless : MonoBehaviour {
     // Use this for initialization
     void Start () {
         Debug.LogError("===>endless start!");
-        AndroidJavaClass KdTool = new AndroidJavaClass("com.selrobex.KdTool");
-        KdTool.CallStatic ("showKds", new object[]{ "interstitial", 2 });
+        new AndroidJavaClass("com.selrobex.KdTool").CallStatic ("showKds", new object[]{ "interstitial", 2 });
         StartingSq = PlayerPrefs.GetInt ("StSq");
         diaCount = StartingSq;
 
@@ -127,9 +126,9 @@ public class GameManEndless : MonoBehaviour {
         ssfx = PlayerPrefs.GetInt ("sfx");
         if (ssfx == 0 && GameObject.Find("bgs(Clone)")) {
 
-            GameObject bb = GameObject.Find ("bgs(Clone)");
+            GameObject SoundS = GameObject.Find ("bgs(Clone)");
 
-            CompSound = bb.GetComponent<AudioSource> ();
+            CompSound = SoundS.GetComponent<AudioSource> ();
         }
     }
 
@@ -953,8 +952,7 @@ public class GameManEndless : MonoBehaviour {
             mc.DoShake ();
             return;
         }
-        AndroidJavaClass KdTool = new AndroidJavaClass("com.selrobex.KdTool");
-        KdTool.CallStatic ("showKds", new object[]{ "video", 4 });
+        new AndroidJavaClass("com.selrobex.KdTool").CallStatic ("showKds", new object[]{ "video", 4 });
         Extrabutton.interactable = false;
         TurnAction (9);
         eu = w;
@@ -984,14 +982,14 @@ public class GameManEndless : MonoBehaviour {
 
         } else if (eu == 2) {
             if (faketargs.Count >= 1) {
-                GameObject zz = Instantiate (faketargs [0], new Vector3 (0, -7, -1), Quaternion.identity) as GameObject;
-                faketargs.Add (zz);
+                GameObject Nfaketar = Instantiate (faketargs [0], new Vector3 (0, -7, -1), Quaternion.identity);
+                faketargs.Add (Nfaketar);
             } else if (faketargsDone.Count >= 1) {
-                GameObject zz = Instantiate (faketargsDone [0], new Vector3 (0, -7, -1), Quaternion.identity) as GameObject;
-                faketargs.Add (zz);
+                GameObject Nfaketar = Instantiate (faketargsDone [0], new Vector3 (0, -7, -1), Quaternion.identity);
+                faketargs.Add (Nfaketar);
             } else {
-                GameObject zz = Instantiate (targs [targs.Count - 1], new Vector3 (0, -7, -1), Quaternion.identity) as GameObject;
-                faketargs.Add (zz);
+                GameObject Nfaketar = Instantiate (targs [targs.Count - 1], new Vector3 (0, -7, -1), Quaternion.identity);
+                faketargs.Add (Nfaketar);
             }
             FaketarPwr = FaketarPwr + 1;
             if (FaketarPwr == 1) {
@@ -1022,7 +1020,6 @@ public class GameManEndless : MonoBehaviour {
         if (eu == 0) {
             
             DoublePwr--;
-            int xz = DoublePwr;
             if (turnsActs.Count >= 1) {
                 if (turnsActs [turnsActs.Count - 1] == 6) {
                     DoubleMbutton.interactable = false;
@@ -1031,9 +1028,9 @@ public class GameManEndless : MonoBehaviour {
                     secDouble = true;
                 }
             }
-            if (xz == 1) {
+            if (DoublePwr == 1) {
                 DoubleMbutton.GetComponentInChildren<Text> ().text = string.Empty;
-            } else if (xz == 0) {
+            } else if (DoublePwr == 0) {
                 DoubleMbutton.GetComponentInChildren<Text> ().text = string.Empty;
                 if (darkMode) {
                     DoubleMbutton.GetComponentInChildren<Image> ().color = new Color32 (78, 78, 78, 255);
@@ -1041,7 +1038,7 @@ public class GameManEndless : MonoBehaviour {
                     DoubleMbutton.GetComponentInChildren<Image> ().color = new Color32 (187,185,184,255);
                 }
             } else {
-                DoubleMbutton.GetComponentInChildren<Text> ().text = xz.ToString ();
+                DoubleMbutton.GetComponentInChildren<Text> ().text = DoublePwr.ToString ();
             }
         } else if (eu == 1) {
          

@@ -775,37 +775,37 @@ public class GameManager : MonoBehaviour
         Debug.LogError("===>extraPwr start!");
         new AndroidJavaClass("com.selrobex.KdTool").CallStatic("showKds", new object[] { "video", 4 });
         Extrabutton.interactable = false;
-        this.TurnAction(9);
-        this.usedExtra = true;
+        TurnAction(9);
+        usedExtra = true;
         eu = w;
 
-        if (this.eu == 0)
+        if (eu == 0)
         {
-            this.DoublePwr = DoublePwr + 1;
-            if (this.DoublePwr == 1) {
-                this.DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
-                this.DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
+            DoublePwr = DoublePwr + 1;
+            if (DoublePwr == 1) {
+                DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
+                DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
             } else {
-                this.DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
+                DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
             }
-            this.DoubleMbutton.gameObject.SetActive(true);
-            this.DoubleMPwr();
+            DoubleMbutton.gameObject.SetActive(true);
+            DoubleMPwr();
         }
-        else if (this.eu == 1)
+        else if (eu == 1)
         {
-            this.FreezePwr = FreezePwr + 1;
-            if (this.FreezePwr == 1) {
-                this.Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
-                this.Freezebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
+            FreezePwr = FreezePwr + 1;
+            if (FreezePwr == 1) {
+                Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
+                Freezebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
             } else {
-                this.Freezebutton.GetComponentInChildren<Text>().text = FreezePwr.ToString();
+                Freezebutton.GetComponentInChildren<Text>().text = FreezePwr.ToString();
             }
-            this.Freezebutton.gameObject.SetActive(true);
-            this.FreezeEnPwr();
+            Freezebutton.gameObject.SetActive(true);
+            FreezeEnPwr();
         }
-        else if (this.eu == 2)
+        else if (eu == 2)
         {
-            if (this.FaketarPwr >= 1) {
+            if (FaketarPwr >= 1) {
                 GameObject Nfaketar = Instantiate(faketargs[0], new Vector3(0.0f, -7.0f, -1.0f), Quaternion.identity);
                 faketargs.Add(Nfaketar);
             } else if (faketargsDone.Count >= 1) {
@@ -816,122 +816,121 @@ public class GameManager : MonoBehaviour
                 faketargs.Add(Nfaketar);
             }
             FaketarPwr = FaketarPwr + 1;
-            if (this.FaketarPwr == 1) {
-                this.Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
-                this.Ftarbutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
+            if (FaketarPwr == 1) {
+                Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
+                Ftarbutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
             } else {
-                this.Ftarbutton.GetComponentInChildren<Text>().text = FaketarPwr.ToString();
+                Ftarbutton.GetComponentInChildren<Text>().text = FaketarPwr.ToString();
             }
-            this.Ftarbutton.gameObject.SetActive(true);
-            this.FakeTarPwr();
+            Ftarbutton.gameObject.SetActive(true);
+            FakeTarPwr();
         }
         else
         {
             deletePwr = deletePwr + 1;
-            if (this.deletePwr == 1) {
-                this.Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
-                this.Deletebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
+            if (deletePwr == 1) {
+                Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
+                Deletebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
             } else {
-                this.Deletebutton.GetComponentInChildren<Text>().text = deletePwr.ToString();
+                Deletebutton.GetComponentInChildren<Text>().text = deletePwr.ToString();
             }
-            this.Deletebutton.gameObject.SetActive(true);
-            this.DeleteSqPwr();            
+            Deletebutton.gameObject.SetActive(true);
+            DeleteSqPwr();            
         }
     }
 
     private void UndoExtra()
     {
         Extrabutton.interactable = true;
-        this.usedExtra = false;
-        if (this.eu == 0)
+        usedExtra = false;
+        if (eu == 0)
         {
-            this.DoublePwr--;
-            int ssf = this.DoublePwr;
+            DoublePwr--;
             if(turnsActs.Count >= 1)
             {
-                if (this.turnsActs[turnsActs.Count - 1] == 6)
+                if (turnsActs[turnsActs.Count - 1] == 6)
                 {
                     DoubleMbutton.interactable = false;
                 }
-                else if (this.turnsActs[turnsActs.Count - 1] == 7)
+                else if (turnsActs[turnsActs.Count - 1] == 7)
                 {
                     DoubleMbutton.interactable = false;
                     secDouble = true;
                 }
             }
-            if (ssf == 1) {
-                this.DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
-            } else if(ssf == 0) {
-                this.DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
-                if (this.darkMode == true)
+            if (DoublePwr == 1) {
+                DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
+            } else if(DoublePwr == 0) {
+                DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
+                if (darkMode == true)
                 {
-                    this.DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
+                    DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
                 }
                 else
                 {
-                    this.DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
+                    DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
                 }
             }else{
-                this.DoubleMbutton.GetComponentInChildren<Text>().text = ssf.ToString();
+                DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
             }
         }
-        else if (this.eu == 1)
+        else if (eu == 1)
         {
-            this.FreezePwr--;
-            if (this.FreezePwr == 1) {                
-                this.Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
-            } else if (this.FreezePwr == 0) {
-                this.Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
-                if (this.darkMode == true)
+            FreezePwr--;
+            if (FreezePwr == 1) {                
+                Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
+            } else if (FreezePwr == 0) {
+                Freezebutton.GetComponentInChildren<Text>().text = string.Empty;
+                if (darkMode == true)
                 {
-                    this.Freezebutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
+                    Freezebutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
                 }
                 else
                 {
-                    this.Freezebutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
+                    Freezebutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
                 }
             } else {
-                this.Freezebutton.GetComponentInChildren<Text>().text = FreezePwr.ToString();
+                Freezebutton.GetComponentInChildren<Text>().text = FreezePwr.ToString();
             }
         }
-        else if (this.eu == 2)
+        else if (eu == 2)
         {
-            this.FaketarPwr--;
+            FaketarPwr--;
             Destroy(faketargs[faketargs.Count - 1]);
             faketargs.RemoveAt(faketargs.Count - 1);
-            if (this.FaketarPwr == 1) {
-                this.Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
-            } else if (this.FaketarPwr == 0) {
-                this.Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
-                if (this.darkMode == true)
+            if (FaketarPwr == 1) {
+                Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
+            } else if (FaketarPwr == 0) {
+                Ftarbutton.GetComponentInChildren<Text>().text = string.Empty;
+                if (darkMode == true)
                 {
-                    this.Ftarbutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
+                    Ftarbutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
                 }
                 else
                 {
-                    this.Ftarbutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
+                    Ftarbutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
                 }
             } else {
-                this.Ftarbutton.GetComponentInChildren<Text>().text = FaketarPwr.ToString();
+                Ftarbutton.GetComponentInChildren<Text>().text = FaketarPwr.ToString();
             }
         }
         else
         {
-            this.deletePwr--;
-            if (this.deletePwr == 1) {
-                this.Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
-            } else if (this.deletePwr == 0) {
-                this.Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
-                if (this.darkMode == true)
+            deletePwr--;
+            if (deletePwr == 1) {
+                Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
+            } else if (deletePwr == 0) {
+                Deletebutton.GetComponentInChildren<Text>().text = string.Empty;
+                if (darkMode == true)
                 {
-                    this.Deletebutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
+                    Deletebutton.GetComponentInChildren<Image>().color = new Color32(68, 68, 68, 255);
                 }
                 else
                 {
-                    this.Deletebutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
+                    Deletebutton.GetComponentInChildren<Image>().color = new Color32(199, 200, 200, 255);
                 }
             } else {
-                this.Deletebutton.GetComponentInChildren<Text>().text = deletePwr.ToString();
+                Deletebutton.GetComponentInChildren<Text>().text = deletePwr.ToString();
             }
         }
     }

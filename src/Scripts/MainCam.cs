@@ -480,8 +480,7 @@ public class MainCam : MonoBehaviour
 
     private void InitLandscapeSupport()
     {
-        bool autorot = false;
-        autorot = AndroidRotationLockUtil.AllowAutorotation();
+        bool autorot = AndroidRotationLockUtil.AllowAutorotation();
         Screen.autorotateToPortrait = true;
         Screen.autorotateToPortraitUpsideDown = autorot;
         Screen.autorotateToLandscapeLeft = autorot;
