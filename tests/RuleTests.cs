@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: the pathfinder's answers and the state of a hex.
+// The rules that the game rests on: the pathfinder's answers and the state of a hex.
 public class RuleTests : Scene
 {
     [Fact]

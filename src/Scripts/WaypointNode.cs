@@ -3,7 +3,7 @@ using UnityEngine;
 
 // One hex of the board; the engine sends it OnMouseUp when the player taps it.
 // A hex that is already blocked can't take the tap: the camera shakes, as on a square or a triangle.
-// So nothing in this project makes TurnAction(1) ("enAct"), and UndoDouble stays as the managers call it.
+// So no tap makes TurnAction(1) ("enAct"), and UndoDouble has nothing to take back.
 // No tap restarts an endless count, so doubleCounter and postDoubleCounter stay false and Counter() and
 // UndoNode() go by ucount alone.
 public class WaypointNode : MonoBehaviour
